@@ -69,6 +69,8 @@ public class Ads : Entity {
     }
 
     public void ShowInterstitial() {
-
+        if(Advertisement.IsReady("video")) {
+            Advertisement.Show("video");
+        }
     }
 }

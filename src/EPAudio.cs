@@ -1,6 +1,5 @@
 using UnityEngine;
 using System.Collections.Generic;
-using Core;
 
 /// <summary>
 /// Central audio player: a pool of 32 effect channels, two music sources for cross-fading, and
@@ -9,6 +8,14 @@ using Core;
 public class EPAudio : Entity
 {
 	public static EPAudio instance;
+
+	/// <summary>
+	/// SFX is the pool of effect channels that Play uses.
+	/// </summary>
+	public enum Bus
+	{
+		SFX
+	}
 
 	public class Track
 	{
@@ -295,7 +302,7 @@ public class EPAudio : Entity
 		loops.Clear();
 	}
 
-	public AudioSource Play( AudioClip clip, float vol = 1, float pitchMod = 0, float delay = 0, bool loop = false )
+	public AudioSource Play( AudioClip clip, float vol = 1, float pitchMod = 0, float delay = 0, bool loop = false, Bus bus = Bus.SFX )
 	{
 		AudioSource source = null;
 

@@ -1,6 +1,5 @@
 using UnityEngine;
 using System.Collections.Generic;
-using Core;
 
 /// <summary>
 /// Destroys its GameObject once neither its own ParticleSystem nor any direct child's is alive.

@@ -1,5 +1,4 @@
 using UnityEngine;
-using Core;
 
 /// <summary>
 /// Moves the object around its starting local position by summing two sine and cosine waves per

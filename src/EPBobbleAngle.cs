@@ -1,5 +1,4 @@
 using UnityEngine;
-using Core;
 
 /// <summary>
 /// Rocks around Z by up to ±angle degrees. With speed 4, one full swing takes about 1.57 s.

@@ -1,7 +1,6 @@
 using UnityEngine;
 using UnityEngine.Events;
 using UnityEngine.UI;
-using Core;
 using System.Collections.Generic;
 
 /// <summary>
@@ -83,7 +82,6 @@ public class EPButton : Entity
 			label = labelObj.AddComponent< Text >();
 		
 			label.font = Resources.Load<Font>( "Font C/Palamecia Shadow" );
-			label.text = ""+n;
 			
 			label.fontSize = 2;
 			
@@ -92,6 +90,7 @@ public class EPButton : Entity
 			rect.localScale = new Vector2( 0.7f, 0.7f );
 			label.horizontalOverflow = HorizontalWrapMode.Overflow;
 		}
+		label.text = ""+n;
 	}
 
 	public void Toggle( bool _tappable )

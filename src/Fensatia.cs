@@ -622,7 +622,7 @@ public static class Fensatia
     
 
 
-    public static void MoveTo(this GameObject obj, GameObject other, Vector3 offset)
+    public static void MoveTo(this GameObject obj, GameObject other, Vector3 offset = default(Vector3))
     {
         obj.transform.position = other.transform.position + offset;
     }

@@ -26,6 +26,18 @@ public class Piece : Entity {
 	
 	public G.LetterType type { get; private set; }
 
+	/// <summary>
+	/// The piece's type is that of its first letter.
+	/// </summary>
+	public void Set(string _word) {
+		word = _word;
+		type = G.LetterTypeByString(_word.Substring(0, 1));
+	}
+
+	public void Solve() {
+		solved = true;
+	}
+
 	public override void Start()
 	{
 		base.Start();

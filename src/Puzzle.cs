@@ -112,7 +112,13 @@ public class Puzzle : Entity {
 		keysText.text = "" + SaveData.instance.nkeys;
 
 		// The hand tip lasts until the first level is unlocked.
-		if (handTip && SaveData.instance.levels.Exists(l => l.unlocked)) {
+		if (SaveData.instance.levels.Exists(l => l.unlocked)) {
+			StopHandTip();
+		}
+	}
+
+	private void StopHandTip() {
+		if (handTip) {
 			handTip = false;
 			ScreenFadeWithSelections.FadeOut();
 		}
@@ -168,10 +174,7 @@ public class Puzzle : Entity {
 	public void DoLevelSelect() {
 		ClearBoard();
 		board.SetActive(false);
-		if (handTip) {
-			handTip = false;
-			ScreenFadeWithSelections.FadeOut();
-		}
+		StopHandTip();
 
 		for (int i = 0; i < G.numLevels; i++) {
 			GameObject obj = Instantiate(Resources.Load("LevelButton")) as GameObject;
@@ -225,6 +228,7 @@ public class Puzzle : Entity {
 			Destroy(button.gameObject);
 		}
 		LevelButton.all.Clear();
+		StopHandTip();
 		ClearBoard();
 		board.SetActive(true);
 		currSaved = p;

@@ -367,7 +367,8 @@ namespace UnityEngine
         public static GameObject Find(string name) => Engine.Find(name);
 
         /// <summary>
-        /// A touch that begins on the object (its collider's centre) and ends on the next frame.
+        /// A touch that begins on the object (its collider's centre), ends on the next frame and is
+        /// gone on the one after.
         /// </summary>
         public static bool Tap(string name)
         {
@@ -380,6 +381,7 @@ namespace UnityEngine
             Input.touches = new[] { new Touch { position = pos, phase = TouchPhase.Ended } };
             Frame();
             Input.touches = new Touch[0];
+            Frame();
             return true;
         }
 

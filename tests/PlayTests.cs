@@ -14,7 +14,7 @@ public class PlayTests : GameTest
     public void TappedBoardWordRevealsItsBlocksAndIsSaved()
     {
         OpenPuzzle();
-        var word = Puzzle.instance.currSaved.pieces[0].word;
+        var word = Puzzle.instance.currSaved.pieces.OrderBy(p => p.word.Length).First().word;
         Assert.DoesNotContain(Blocks, Shown);
         Type(word);
         Host.Wait(0.5f);
@@ -134,7 +134,7 @@ public class PlayTests : GameTest
     {
         OpenPuzzle();
         int level = SaveData.instance.levels.FindIndex(l => l.unlocked);
-        var word = Puzzle.instance.currSaved.pieces[0].word;
+        var word = Puzzle.instance.currSaved.pieces.OrderBy(p => p.word.Length).First().word;
         Type(word);
         Tap("BackButton");
         Host.Wait(2);

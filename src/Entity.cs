@@ -6,10 +6,15 @@ using UnityEngine;
 /// entity that is destroyed.
 /// </summary>
 public class Entity : MonoBehaviour {
-	private static List<Entity> live = new List<Entity>();
+	private static List<Entity> listening = new List<Entity>();
 
+	/// <summary>
+	/// Only entities that override OnOtherDestroy have anything to hear, so only they are told.
+	/// </summary>
 	public virtual void Awake() {
-		live.Add(this);
+		if (GetType().GetMethod("OnOtherDestroy").DeclaringType != typeof(Entity)) {
+			listening.Add(this);
+		}
 	}
 
 	public virtual void Start() {
@@ -25,9 +30,9 @@ public class Entity : MonoBehaviour {
 	/// Entities gone without passing through here are dropped from the list first.
 	/// </summary>
 	public virtual void OnDestroy() {
-		live.Remove(this);
-		live.RemoveAll(e => e == null);
-		foreach (var e in live.ToArray()) {
+		listening.Remove(this);
+		listening.RemoveAll(e => e == null);
+		foreach (var e in listening.ToArray()) {
 			if (e != null) {
 				e.OnOtherDestroy(this);
 			}

@@ -301,6 +301,8 @@ public class Puzzle : Entity {
 
 	private void ClearBoard() {
 		foreach (BlockLetter block in BlockLetter.all) {
+			// Off the grid at once, so that a board built in the same frame is centred alone.
+			block.transform.SetParent(null);
 			Destroy(block.gameObject);
 		}
 		BlockLetter.all.Clear();

@@ -527,7 +527,9 @@ public class Puzzle : Entity {
 		}
 		List<BlockLetter> open = BlockLetter.all.FindAll(b => !b.solved);
 		for (int i = 0; i < 3 && open.Count > 0; i++) {
-			open.PickRandom(true).WandReveal(0.25f * i);
+			BlockLetter block = open.PickRandom(true);
+			block.WandReveal(0.25f * i);
+			SaveData.instance.BlockAsSolved(currSaved.letters, block);
 		}
 		EPAudio.instance.Play(EPAudio.instance.wand);
 		SaveGame();

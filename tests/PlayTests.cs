@@ -103,6 +103,7 @@ public class PlayTests : GameTest
         Tap("WandButton");
         Assert.Equal(920, SaveData.instance.ncoins);
         Assert.Equal(6, SaveData.instance.nwands);
+        Assert.Equal(3, Saved().progresses.Single().blocks.Count);
         Host.Wait(1);
         Assert.Equal(3, Blocks.Count(Shown));
     }

@@ -190,8 +190,11 @@ public class ScreenFadeWithSelections : Entity
             }
         }
 
-        foreach(Selection sel in selections)
+        // Each index was taken after the earlier selections had left, so the last one goes back
+        // first.
+        for(int i = selections.Count - 1; i >= 0; i--)
         {
+            Selection sel = selections[i];
             if(sel.obj != null)
             {
                 sel.obj.transform.SetSiblingIndex(sel.order0);

@@ -101,7 +101,7 @@ public class EconomyTests : GameTest
         Assert.Null(Find("CoinsPopup(Clone)"));
         Tap("Level 1");
         Host.Wait(1);
-        Assert.Equal(Find("Canvas"), Find("Level 2").transform.parent.gameObject);
+        Assert.Equal(Enumerable.Range(1, 12).Select(i => "Level " + i), Find("Canvas").transform.Cast<Transform>().Skip(2).Select(t => t.name));
         Assert.Null(Puzzle.instance.allowedTouchObjects);
         Tap("CoinsButton");
         Assert.NotNull(Find("CoinsPopup(Clone)"));

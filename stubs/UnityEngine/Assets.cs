@@ -90,13 +90,14 @@ namespace UnityEngine
 
     public static class JsonUtility
     {
-        // Public and [SerializeField] fields only, nested objects and lists, enums as numbers;
-        // reading over an object replaces its lists.
+        // Public and [SerializeField] fields only, nested objects and lists (no other generic
+        // collections), enums as numbers; reading over an object replaces its lists.
         class FieldsOnly : DefaultContractResolver
         {
             protected override List<MemberInfo> GetSerializableMembers(Type objectType) =>
                 objectType.GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic)
-                    .Where(f => (f.IsPublic || f.IsDefined(typeof(SerializeField))) && !f.IsDefined(typeof(NonSerializedAttribute)))
+                    .Where(f => (f.IsPublic || f.IsDefined(typeof(SerializeField))) && !f.IsDefined(typeof(NonSerializedAttribute))
+                        && (!f.FieldType.IsGenericType || f.FieldType.GetGenericTypeDefinition() == typeof(List<>)))
                     .Cast<MemberInfo>().ToList();
 
             protected override JsonProperty CreateProperty(MemberInfo member, MemberSerialization memberSerialization)

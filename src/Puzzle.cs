@@ -172,9 +172,8 @@ public class Puzzle : Entity {
 	/// keys earned since the last count, and the hand tip while no level is unlocked.
 	/// </summary>
 	public void DoLevelSelect() {
-		ClearBoard();
+		ClearScreen();
 		board.SetActive(false);
-		StopHandTip();
 
 		for (int i = 0; i < G.numLevels; i++) {
 			GameObject obj = Instantiate(Resources.Load("LevelButton")) as GameObject;
@@ -224,18 +223,14 @@ public class Puzzle : Entity {
 	/// progress saved for these letters.
 	/// </summary>
 	public void Load(G.SavedPuzzle p) {
-		foreach (LevelButton button in LevelButton.all) {
-			Destroy(button.gameObject);
-		}
-		LevelButton.all.Clear();
-		StopHandTip();
-		ClearBoard();
+		ClearScreen();
 		board.SetActive(true);
 		currSaved = p;
 		stageIndex = -1;
 
 		Dictionary<Vector2, BlockLetter> cells = new Dictionary<Vector2, BlockLetter>();
-		int span = 1;
+		Vector2 min = new Vector2(float.MaxValue, float.MaxValue);
+		Vector2 max = new Vector2(float.MinValue, float.MinValue);
 		foreach (G.SavedPiece sp in p.pieces) {
 			Piece piece = new GameObject("Piece " + sp.word).AddComponent<Piece>();
 			piece.transform.SetParent(pieces.transform, false);
@@ -254,16 +249,14 @@ public class Puzzle : Entity {
 					block.desired = G.LetterTypeByString(sp.word.Substring(i, 1)).evalue;
 					block.gameObject.SetLocalPosition(new Vector3(cell.x * 110, -cell.y * 110, 0));
 					cells[cell] = block;
+					min = new Vector2(Mathf.Min(min.x, cell.x), Mathf.Min(min.y, cell.y));
+					max = new Vector2(Mathf.Max(max.x, cell.x), Mathf.Max(max.y, cell.y));
 				}
 				piece.blocks.Add(block);
 			}
 			pieceList.Add(piece);
 		}
-		foreach (Vector2 a in cells.Keys) {
-			foreach (Vector2 b in cells.Keys) {
-				span = Mathf.Max(span, (int)Mathf.Max(Mathf.Abs(a.x - b.x), Mathf.Abs(a.y - b.y)) + 1);
-			}
-		}
+		float span = Mathf.Max(max.x - min.x, max.y - min.y) + 1;
 		grid.CenterAllChildren();
 		grid.transform.localScale = Vector3.one * Mathf.Min(1, 6f / span);
 
@@ -299,7 +292,15 @@ public class Puzzle : Entity {
 		CheckSpecials();
 	}
 
-	private void ClearBoard() {
+	/// <summary>
+	/// Takes away the stage select and the board, ready for either.
+	/// </summary>
+	private void ClearScreen() {
+		foreach (LevelButton button in LevelButton.all) {
+			Destroy(button.gameObject);
+		}
+		LevelButton.all.Clear();
+		StopHandTip();
 		foreach (BlockLetter block in BlockLetter.all) {
 			// Off the grid at once, so that a board built in the same frame is centred alone.
 			block.transform.SetParent(null);

@@ -75,6 +75,8 @@ public class EconomyTests : GameTest
         Host.Frame();
         Assert.Equal(1, Saved().setnumber);
         Assert.Equal("STAGE  1", TextOf("SetAnnounce(Clone)"));
+        Assert.Equal(12, LevelButton.all.Count);
+        Assert.Equal(12, new[] { "Canvas", "CanvasFront" }.SelectMany(c => Find(c).transform.Cast<Transform>()).Count(t => t.name.StartsWith("Level ")));
         Assert.All(SaveData.instance.levels, l => Assert.False(l.won || l.unlocked));
     }
 

@@ -29,6 +29,7 @@ while ((line = Console.ReadLine()) != null)
             Console.Write(Host.Tree(arg.Length > 0 ? arg : null));
             break;
         case "quit":
+            Host.Quit();
             return;
         case "":
             break;
@@ -37,3 +38,4 @@ while ((line = Console.ReadLine()) != null)
             break;
     }
 }
+Host.Quit();

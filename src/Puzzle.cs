@@ -117,6 +117,10 @@ public class Puzzle : Entity {
 		}
 	}
 
+	private void OnApplicationQuit() {
+		SaveGame();
+	}
+
 	private void StopHandTip() {
 		if (handTip) {
 			handTip = false;

@@ -45,12 +45,20 @@ public class EconomyTests : GameTest
         Assert.Equal(Find("KeysPopup(Clone)"), Puzzle.instance.focusObjectForTouch);
     }
 
-    [Fact]
-    public void BonusLevelCoinsArriveAtTheCounter()
+    /// <summary>
+    /// The stage's first bonus level, unlocked with a key by taps.
+    /// </summary>
+    static int UnlockBonus()
     {
         var bonus = new[] { SaveData.ELevel.Crown, SaveData.ELevel.SeaStar, SaveData.ELevel.Strawberry, SaveData.ELevel.Teddy, SaveData.ELevel.Clover };
         int i = SaveData.instance.levels.Take(12).ToList().FindIndex(l => bonus.Contains(l.etype));
-        Unlock(SaveData.instance.levels[i].etype);
+        return Unlock(SaveData.instance.levels[i].etype);
+    }
+
+    [Fact]
+    public void BonusLevelCoinsArriveAtTheCounter()
+    {
+        int i = UnlockBonus();
         Tap("Level " + (i + 1));
         int flying = CoinReward.all.Count;
         Assert.InRange(flying, 13, 35);
@@ -59,6 +67,20 @@ public class EconomyTests : GameTest
         Assert.Empty(CoinReward.all);
         Assert.Equal(1000 + flying, SaveData.instance.ncoins);
         Assert.Equal("" + (1000 + flying), TextOf("CoinsButton/Count"));
+    }
+
+    [Fact]
+    public void QuitWritesTheBonusLevelsCoinsForTheNextStart()
+    {
+        int i = UnlockBonus();
+        Tap("Level " + (i + 1));
+        Host.Wait(2);
+        int coins = SaveData.instance.ncoins;
+        Host.Quit();
+        Start();
+        Assert.Equal(coins, SaveData.instance.ncoins);
+        Assert.True(SaveData.instance.levels[i].won);
+        Assert.Null(Find("Level " + (i + 1) + "/" + SaveData.instance.levels[i].etype));
     }
 
     [Fact]

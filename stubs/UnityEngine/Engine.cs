@@ -326,6 +326,12 @@ namespace UnityEngine
             return tok.ToObject(t);
         }
 
+        internal static void Quit()
+        {
+            foreach (var b in behaviours.ToArray())
+                if (!b.destroyed && b.isActiveAndEnabled) Call(b, "OnApplicationQuit", out _);
+        }
+
         internal static void LoadScene(string name)
         {
             foreach (var root in roots.ToArray()) DestroyNow(root);
@@ -363,6 +369,11 @@ namespace UnityEngine
         {
             for (int i = 0, n = Mathf.CeilToInt(seconds / step - 0.001f); i < n; i++) Frame();
         }
+
+        /// <summary>
+        /// The player quits: the running behaviours get OnApplicationQuit.
+        /// </summary>
+        public static void Quit() => Engine.Quit();
 
         public static GameObject Find(string name) => Engine.Find(name);
 

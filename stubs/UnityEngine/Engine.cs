@@ -329,7 +329,7 @@ namespace UnityEngine
         internal static void Quit()
         {
             foreach (var b in behaviours.ToArray())
-                if (!b.destroyed && b.isActiveAndEnabled) Call(b, "OnApplicationQuit", out _);
+                if (b.isActiveAndEnabled) Call(b, "OnApplicationQuit", out _);
         }
 
         internal static void LoadScene(string name)

@@ -17,7 +17,7 @@ public class BonusWordsPopup : Entity {
         // height, so 10 words give 1140 height at -570.
         float y = 114 * Puzzle.instance.bonusWords.Count;
         content.sizeDelta = new Vector2(1209, Mathf.Max(1000, y));
-        content.localPosition = new Vector3(content.localPosition.x, -y * 0.5f, content.localPosition.z);
+        content.localPosition = new Vector3(content.localPosition.x, -Mathf.Max(1000, y) * 0.5f, content.localPosition.z);
     }
 
     // Update is called once per frame

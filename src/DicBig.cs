@@ -55,8 +55,8 @@ public class DicBig  {
                         if(line != null) {
 
                             // Lines are split only on '\n', so a trailing '\r' from Windows line
-                            // endings stays in the stored word.
-                            string uppercased = line.Replace(" ", "").ToUpper();
+                            // endings is removed with the spaces.
+                            string uppercased = line.Replace(" ", "").Replace("\r", "").ToUpper();
 
                             // some consonants dont have item images, so those words need to be weeded and throw away before setting the puzzle
 

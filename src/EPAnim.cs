@@ -316,6 +316,7 @@ public class EPAnim : Entity
         frames = _frames;
         time = 0;
         frameIndex = 0;
+        shouldDestroy = false;
     }
 
     public class Frame

@@ -307,8 +307,12 @@ public class EPAudio : Entity
 		AudioSource source = null;
 
 		// Turns game-time delay into real seconds, since PlayDelayed ignores timeScale. For
-		// example, a 0.5 delay at timeScale 0.5 becomes 1 s. A timeScale of 0 gives infinity here.
-		delay /= Time.timeScale;
+		// example, a 0.5 delay at timeScale 0.5 becomes 1 s. While paused at timeScale 0 the delay
+		// stays in real seconds.
+		if ( Time.timeScale > 0 )
+		{
+			delay /= Time.timeScale;
+		}
 
 		if ( soundfxEnabled && clip != null )
 		{
@@ -405,8 +409,8 @@ public class EPAudio : Entity
 
 	public void PlayTrack( AudioClip newTrack, bool fade = true )
 	{
-		// Asking for the track already playing is a no-op, but prevTrack is updated even when
-		// music is off or the clip is null.
+		// Asking for the track already playing is a no-op; prevTrack changes only when a track
+		// starts, so one asked for while music is off plays when asked for again.
 		if ( musicEnabled && newTrack != null && newTrack != prevTrack )
 		{
 			if ( fade )
@@ -444,9 +448,9 @@ public class EPAudio : Entity
 			{
 				currTrack.track.volume = trackVolume;
 			}
-		}
 
-		prevTrack = newTrack;
+			prevTrack = newTrack;
+		}
 	}
 
 	public void StopTrack()

@@ -34,7 +34,10 @@ public class EPAutoDestroyPeff : Entity
 	{
 		foreach ( var peff in peffs )
 		{
-			peff.Stop();
+			if ( peff != null )
+			{
+				peff.Stop();
+			}
 		}
 	}
 	

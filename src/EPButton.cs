@@ -196,7 +196,7 @@ public class EPButton : Entity
 			print( ScreenFade.CanTapScreen() );
 			print( focus );
 			print( touchable );
-			print( puzzle.CanTap() );
+			print( puzzle != null && puzzle.CanTap() );
 
 			temp = false;
 		}
@@ -242,11 +242,12 @@ public class EPButton : Entity
 				}
 			}
 		
-			// Mouse input never sets down, so a mouse press alone fires onTouch but not onTap.
+			// A mouse press on this button counts as down on the frame it begins.
 			if ( Input.GetMouseButton(0) && ColliderTest( Input.mousePosition ) )
 			{
 				lastPos = Input.mousePosition;
 				pressing = true;
+				down |= Input.GetMouseButtonDown(0);
 			}
 
 			if ( pressing )

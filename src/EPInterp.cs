@@ -242,9 +242,9 @@ public class EPInterp : Entity {
 		if (Mathf.Abs(_tangent) > 0.0001f) {
 			this.tangent = true;
 			var dif = pos1 - pos0;
-			// The offset uses the swapped components of pos1 - pos0, scaled by _tangent; Set must
-			// run first so pos1 holds the target.
-			tangent_x = dif.y * _tangent;
+			// The offset is pos1 - pos0 turned a quarter turn, scaled by _tangent; Set must run
+			// first so pos1 holds the target.
+			tangent_x = -dif.y * _tangent;
 			tangent_y = dif.x * _tangent;
 		}
 	}

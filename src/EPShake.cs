@@ -10,7 +10,7 @@ public class EPShake : Entity {
 
 	public override void Awake() {
 		// Captures the resting position that shaking offsets from and that removal restores.
-		base.Start();
+		base.Awake();
 		pos0 = transform.localPosition;
 	}
 

@@ -33,7 +33,7 @@ public class EPSpasm : Entity {
 
 	// Update is called once per frame
 	public override void LateUpdate() {
-		base.Update();
+		base.LateUpdate();
 		// With speed 5.5 the effect lasts about 0.18 s.
 		t += Time.deltaTime * speed;
 

@@ -47,6 +47,10 @@ public static class Fensatia
         foreach(Transform child in obj.transform)
         {
             var crt = child.GetComponent<RectTransform>();
+            if (crt == null)
+            {
+                continue;
+            }
             min.x = Mathf.Min(crt.anchoredPosition.x, min.x);
             min.y = Mathf.Min(crt.anchoredPosition.y, min.y);
             max.x = Mathf.Max(crt.anchoredPosition.x, max.x);
@@ -415,7 +419,7 @@ public static class Fensatia
     {
         // Temporarily moves the element onto the target's world position to read the
         // anchoredPosition it would have there, then moves it back.
-        Vector2 wpos = from.position;
+        Vector3 wpos = from.position;
         from.position = to.position;
 
         var apos = from.anchoredPosition;
@@ -480,9 +484,9 @@ public static class Fensatia
 
     public static int NumUniqueChars(this string s)
     {
-        int[] charTable = new int[256];
+        int[] charTable = new int[65536];
 
-        for (int i = 0; i < 256; i++)
+        for (int i = 0; i < 65536; i++)
         {
             charTable[i] = 0;
         }
@@ -493,7 +497,7 @@ public static class Fensatia
         }
 
         var r = 0;
-        for (int i = 0; i < 256; i++)
+        for (int i = 0; i < 65536; i++)
         {
             if (charTable[i] > 0)
             {
@@ -636,8 +640,8 @@ public static class Fensatia
         float[] R = new float[n];
         for (int p=0;p<n;p++)
         {
-            // Both ends are included: Distribute(0, 10, 3) gives 0, 5, 10.
-            float i = p / (n - 1f);
+            // Both ends are included: Distribute(0, 10, 3) gives 0, 5, 10; a single point sits midway.
+            float i = n > 1 ? p / (n - 1f) : 0.5f;
             R[p] = Mathf.Lerp(x0, x1, i);
         }
         return R;
@@ -649,16 +653,16 @@ public static class Fensatia
         {
             curve = Easing.Linear;
         }
-        // k from 0 to N-1 maps t onto 0..1 before the curve reshapes it. A null curve falls back
-        // to linear.
-        var t = (k) / (N - 1f);
+        // k from 0 to N-1 maps t onto 0..1 before the curve reshapes it; a single point sits at 0.5.
+        // A null curve falls back to linear.
+        var t = N > 1 ? (k) / (N - 1f) : 0.5f;
         var t_ = curve(t);
         return Mathf.Lerp(x0, x1, t_);
 
     }
     public static float DistributeSingle(float x0, float x1, int n, int ncount)
     {
-        float i = n / (ncount - 1f);
+        float i = ncount > 1 ? n / (ncount - 1f) : 0.5f;
         return Mathf.Lerp(x0, x1, i);
     }
 
@@ -742,7 +746,7 @@ public static class Fensatia
         int N = R.Count;
         for(int k=0;k<N;k++)
         {
-            int r = RandomInt(0, N - 1);
+            int r = RandomInt(k, N - 1);
             // swap k <=> r
             T tmp = R[r];
             R[r] = R[k];

@@ -64,7 +64,7 @@ public class SaveData
     /// <summary>
     /// Recently used puzzle indexes, capped at 100 by GenerateLevels, so new stages avoid repeats.
     /// </summary>
-    public Queue<int> prevLevels;
+    public List<int> prevLevels;
 
     //'save' progress of words and blocks
     [Serializable]
@@ -93,7 +93,7 @@ public class SaveData
             levels.Add(level);
         }
         
-        prevLevels = new Queue<int>();
+        prevLevels = new List<int>();
         levelsLastStartIndex = 0; //always start from 0
     }
     
@@ -255,26 +255,26 @@ public class SaveData
         for(int i=0; i<num3; i++)
         {
             int no = Fensatia.PickRandom(par0, true);
-            prevLevels.Enqueue(no);
+            prevLevels.Add(no);
             puzzles.Add(no);
 
         }
         for(int i=0; i<num4; i++)
         {
             int no = Fensatia.PickRandom(par1, true); 
-            prevLevels.Enqueue(no);
+            prevLevels.Add(no);
             puzzles.Add(no);
         }
         for(int i=0; i<num5; i++)
         {
             int no = Fensatia.PickRandom(par2, true); 
-            prevLevels.Enqueue(no);
+            prevLevels.Add(no);
             puzzles.Add(no);
         }
         // Oldest entries are dropped first, keeping the history at no more than 100.
         while(prevLevels.Count > 100)
         {
-            prevLevels.Dequeue();
+            prevLevels.RemoveAt(0);
         }
         
         //one portal per screen!

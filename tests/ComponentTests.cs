@@ -288,6 +288,11 @@ public class ComponentTests : GameTest
         auto.StopAll();
         Host.Wait(0.25f);
         Assert.True(root == null);
+        var bare = Make();
+        Make(0, 0, bare.transform).AddComponent<ParticleSystem>();
+        bare.AddComponent<EPAutoDestroyPeff>().StopAll();
+        Host.Wait(0.25f);
+        Assert.True(bare == null);
         var peff = EPAudio.instance.CreateExplodePeff("peffs/Ring4");
         Host.Wait(0.9f);
         Assert.True(peff != null);
@@ -319,6 +324,10 @@ public class ComponentTests : GameTest
         // firework has no throttle but still plays once a frame.
         for (int i = 0; i < 40; i++, Host.Frame()) channels += audio.Play(audio.firework) != null ? 1 : 0;
         Assert.Equal(32, channels);
+        Host.Wait(1.1f);
+        Time.timeScale = 0;
+        Assert.True(audio.Play(audio.button1).isPlaying);
+        Time.timeScale = 1;
     }
 
     [Fact]
@@ -348,6 +357,11 @@ public class ComponentTests : GameTest
         audio.PlayTrack(audio.track1, false);
         Assert.False(track2.isPlaying);
         Assert.Equal(1, Playing("track1").Single().volume);
+        audio.ToggleMusic(false);
+        audio.PlayTrack(audio.track2, false);
+        audio.ToggleMusic(true);
+        audio.PlayTrack(audio.track2, false);
+        Assert.Single(Playing("track2"));
     }
 
     [Fact]
@@ -385,15 +399,38 @@ public class ComponentTests : GameTest
         Puzzle.instance.focusObjectForTouch = parent;
         Hold(at, TouchPhase.Began);
         Assert.Equal(2, taps);
+        Input.mousePosition = at;
+        Input.mouseHeld = Input.mouseDown = true;
+        Host.Frame();
+        Input.mouseDown = false;
+        Host.Frame();
+        Input.mouseHeld = false;
+        Host.Frame();
+        Assert.Equal(3, taps);
         button.Toggle(false);
         Hold(at, TouchPhase.Began);
-        Assert.Equal(2, taps);
+        Assert.Equal(3, taps);
         Assert.Equal("GrayTint", art.material.name);
         button.Toggle(true);
         Assert.Null(art.material);
         button.SetDigits(5);
         button.SetDigits(12);
         Assert.Equal("12", obj.transform.Cast<Transform>().Select(t => t.GetComponent<Text>()).Single(t => t != null).text);
+    }
+
+    [Fact]
+    public void RectHelpersCenterChildrenAndMeasureInPlace()
+    {
+        var parent = Make();
+        var left = Make(-10, 0, parent.transform).AddComponent<RectTransform>();
+        var right = Make(30, 4, parent.transform).AddComponent<RectTransform>();
+        Make(500, 500, parent.transform);
+        parent.CenterAllChildren();
+        Assert.Equal(new Vector2(-20, -2), left.anchoredPosition);
+        Assert.Equal(new Vector2(20, 2), right.anchoredPosition);
+        left.transform.position = new Vector3(-20, -2, 5);
+        Assert.Equal(new Vector2(20, 2), left.AnchoredPosition(right));
+        Assert.Equal(new Vector3(-20, -2, 5), left.transform.position);
     }
 
     [Fact]

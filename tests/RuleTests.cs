@@ -1,5 +1,8 @@
+using System.Collections;
 using System.Collections.Generic;
+using System.IO;
 using System.Linq;
+using System.Reflection;
 using UnityEngine;
 using Xunit;
 
@@ -61,6 +64,22 @@ public class RuleTests : GameTest
         Assert.True(fromResource.SetEquals(DicBig.all));
         Assert.Contains("ABASE", DicBig.all);
         Assert.DoesNotContain("HRS", DicBig.all);
+        // The same list saved with Windows line endings, read through Resources.
+        var file = Path.Combine(Application.dataPath, "Resources", "words.txt");
+        var text = File.ReadAllText(file);
+        var cache = (IDictionary)typeof(Resources).GetField("cache", BindingFlags.NonPublic | BindingFlags.Static).GetValue(null);
+        try
+        {
+            File.WriteAllText(file, text.Replace("\n", "\r\n"));
+            cache.Clear();
+            DicBig.Init();
+        }
+        finally
+        {
+            File.WriteAllText(file, text);
+            cache.Clear();
+        }
+        Assert.True(fromResource.SetEquals(DicBig.all));
     }
 
     [Fact]
@@ -158,5 +177,10 @@ public class RuleTests : GameTest
         Assert.DoesNotContain(pick, list);
         Assert.Equal("5 minutes 0 second", Fensatia.SecondsToSentence(300));
         Assert.Equal("45 secs", Fensatia.SecondsToSentence(45));
+        Assert.Equal(2, "\u20ACA\u20AC".NumUniqueChars());
+        Assert.Equal(new[] { 0f, 5, 10 }, Fensatia.Distribute(0, 10, 3));
+        Assert.Equal(new[] { 5f }, Fensatia.Distribute(0, 10, 1));
+        Assert.Equal(5, Fensatia.DistributeSingle(0, 10, 0, 1));
+        Assert.Equal(5, Fensatia.PointBasedLerp(0, 10, 0, 1, null));
     }
 }

@@ -30,9 +30,11 @@ namespace UnityEngine
         public static Touch[] touches = new Touch[0];
         public static Vector3 mousePosition;
         public static bool mouseHeld;
+        public static bool mouseDown;
 
         public static int touchCount => touches.Length;
         public static bool GetMouseButton(int button) => button == 0 && mouseHeld;
+        public static bool GetMouseButtonDown(int button) => button == 0 && mouseDown;
     }
 
     public class Camera : Behaviour

@@ -84,7 +84,7 @@ public class BlockLetter : Letter {
         EPAnim.Apply(gameObject, "JellyTap");
 
         Vector3 p = Fensatia.Position(gameObject);
-        CreateExplodePeff("peffs/Ring4", p.x, p.y, -80, 0.5f);
+        CreateExplodePeff("peffs/Ring4", p.x, p.y, G.peffDepth, 0.5f);
     }
 
     private void OnTap() {
@@ -92,7 +92,7 @@ public class BlockLetter : Letter {
         // Only while the magnifier mode is active and on an unsolved cell; a reveal here costs 60
         // coins.
         if(pl.magging == true && !solved) {
-            pl.SpendCoins(60, false);
+            pl.SpendCoins(G.magCost, false);
             pl.DidMag();
             Reveal();
             pl.StopMagging();

@@ -48,7 +48,7 @@ public class BonusWordsPopup : Entity {
             go.transform.Find("NameText").gameObject.transform.GetComponent<Text>().text = word;
             Text amount = go.transform.Find("AmountText").gameObject.transform.GetComponent<Text>();
             // Shown reward is two per letter, so a five-letter word reads "+10".
-            int a = word.Length * 2;
+            int a = word.Length * G.bonusCoinsPerLetter;
             amount.text = "+" + a;
         }
 

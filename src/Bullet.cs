@@ -67,7 +67,7 @@ public class Bullet : Entity {
             Puzzle.instance.CreateLetterInput(topletter.type, this);
 
             Vector3 p = Fensatia.Position(gameObject);
-            CreateExplodePeff("peffs/Ring4", p.x, p.y, -80, 1);
+            CreateExplodePeff("peffs/Ring4", p.x, p.y, G.peffDepth, 1);
         }
     }
 

@@ -361,7 +361,7 @@ public class EPAudio : Entity
 
 				aud.loop = loop;
 
-				if ( delay < 0.0001f )
+				if ( delay < G.epsilon )
 				{
 					aud.Play();
 				}
@@ -393,18 +393,18 @@ public class EPAudio : Entity
 	/// </summary>
 	public void CheckVolumes()
 	{
-		if ( !PlayerPrefs.HasKey( "soundVolume3" ) )
+		if ( !PlayerPrefs.HasKey( G.keySoundVolume ) )
 		{
-			PlayerPrefs.SetInt( "soundVolume3", 7 );
+			PlayerPrefs.SetInt( G.keySoundVolume, Options.maxslider );
 		}
 
-		if ( !PlayerPrefs.HasKey( "musicVolume3" ) )
+		if ( !PlayerPrefs.HasKey( G.keyMusicVolume ) )
 		{
-			PlayerPrefs.SetInt( "musicVolume3", 5 );
+			PlayerPrefs.SetInt( G.keyMusicVolume, 5 );
 		}
 
-		masterSoundVolume = (float)PlayerPrefs.GetInt( "soundVolume3" ) / (float)Options.maxslider;
-		trackVolume = (float)PlayerPrefs.GetInt( "musicVolume3" ) / (float)Options.maxslider;
+		masterSoundVolume = (float)PlayerPrefs.GetInt( G.keySoundVolume ) / (float)Options.maxslider;
+		trackVolume = (float)PlayerPrefs.GetInt( G.keyMusicVolume ) / (float)Options.maxslider;
 	}
 
 	public void PlayTrack( AudioClip newTrack, bool fade = true )

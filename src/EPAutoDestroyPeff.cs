@@ -65,7 +65,7 @@ public class EPAutoDestroyPeff : Entity
 				Destroy( gameObject );
 			}
 			
-			nextCheck = Time.time + 0.2f;
+			nextCheck = Time.time + G.slowCheckDelay;
 		}
 	}
 

@@ -80,7 +80,7 @@ public class EPFade : Entity {
 
     public void Fade(float r, float g, float b, float a, float dur, DelEasing ease) {
         // Near-zero durations apply at once instead of dividing by a tiny number.
-        if (dur < 0.0001f) {
+        if (dur < G.epsilon) {
             CurrColor = new Color(r, g, b, a);
             Destroy(this);
             return;

@@ -20,18 +20,18 @@ public class Options : Entity
 		slideMusic = this.transform.Find("MusicSlider").gameObject.GetComponent<Slider>();
 		slideAudio = this.transform.Find("SoundSlider").gameObject.GetComponent<Slider>();
 		
-		if(PlayerPrefs.HasKey("musicVolume3"))
+		if(PlayerPrefs.HasKey(G.keyMusicVolume))
 		{
-			slideMusic.value = PlayerPrefs.GetInt("musicVolume3");
+			slideMusic.value = PlayerPrefs.GetInt(G.keyMusicVolume);
 		}
 		else
 		{
 			// Integer maths: 3 * 7 / 4 gives 5, not 5.25.
 			slideMusic.value = 3* maxslider /4;
 		}
-		if(PlayerPrefs.HasKey("soundVolume3"))
+		if(PlayerPrefs.HasKey(G.keySoundVolume))
 		{
-			slideAudio.value = PlayerPrefs.GetInt("soundVolume3");
+			slideAudio.value = PlayerPrefs.GetInt(G.keySoundVolume);
 		}
 		else
 		{
@@ -73,7 +73,7 @@ public class Options : Entity
 	{
 		// The casts cut off any fraction, so slider values are stored as whole steps from 0 to
 		// maxslider.
-		PlayerPrefs.SetInt("musicVolume3", (int)(slideMusic.value));
-		PlayerPrefs.SetInt("soundVolume3", (int)(slideAudio.value));
+		PlayerPrefs.SetInt(G.keyMusicVolume, (int)(slideMusic.value));
+		PlayerPrefs.SetInt(G.keySoundVolume, (int)(slideAudio.value));
 	}
 }

@@ -291,9 +291,9 @@ public class SaveData
         
         // Shuffling 0..11 places the portal and puzzles at random slots; the first shuffled slot
         // is always the portal.
-        List<int> indexes = Fensatia.ShuffledCopy(Fensatia.Enumerate(0,12));
+        List<int> indexes = Fensatia.ShuffledCopy(Fensatia.Enumerate(0,G.numLevels));
         
-        for(int i=0; i<12; i++)
+        for(int i=0; i<G.numLevels; i++)
         {
             int index = indexes[i];
             
@@ -345,7 +345,7 @@ public class SaveData
     public int NumLevelsWon()
     {
         int nwon = 0;
-        for(int i=0; i<12; i++)
+        for(int i=0; i<G.numLevels; i++)
         {
             if(levels[i].won)
             {
@@ -358,7 +358,7 @@ public class SaveData
     public int NumLevelsNotWon()
     {
         int nNotWon = 0;
-        for(int i=0; i<12; i++)
+        for(int i=0; i<G.numLevels; i++)
         {
             if(!levels[i].won)
             {

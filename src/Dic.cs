@@ -123,16 +123,16 @@ public class Dic  {
         foreach(string s in Dic.all) {
             if(s.Length >= minwordlen && s.Length <= maxwordlen) {
                 char[] charray = s.ToCharArray();
-                bool adjust = true;
+                bool fits = true;
                 for(int i = 0; i < charray.Length; i++) {
                     // Membership ignores counts: a word using a letter twice passes even if the
                     // letter appears once in the set.
                     bool found = letterchars.Contains(charray[i]);
                     if(!found) {
-                        adjust = false;
+                        fits = false;
                     }
                 }
-                if(adjust) {
+                if(fits) {
                     if(!words.Contains(s)) {
                         words.Add(s);
                     }

@@ -130,7 +130,7 @@ public class EPButton : Entity
 		}
 	}
 
-	private bool ColliderTest2( Vector2 pos )
+	private bool ColliderTestFirstHit( Vector2 pos )
 	{
 		// A zero-direction raycast acts as a point test at the screen position.
 		RaycastHit2D hit = Physics2D.Raycast( Camera.main.ScreenToWorldPoint( pos ), Vector2.zero );

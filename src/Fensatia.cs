@@ -608,19 +608,19 @@ public static class Fensatia
 
     public static T AddUniqueComponent<T>(this GameObject obj) where T : Component
     {
-        var vn = obj.GetComponent<T>();
+        var existing = obj.GetComponent<T>();
         // Returns null when T already exists, so the caller can tell whether a component was
         // added. SingleComponent returns the existing one instead.
-        if (vn)
+        if (existing)
             return null;
         return obj.AddComponent<T>();
     }
 
     public static T SingleComponent<T>(this GameObject obj) where T : Component
     {
-        var vn = obj.GetComponent<T>();
-        if (vn != null)
-            return vn;
+        var existing = obj.GetComponent<T>();
+        if (existing != null)
+            return existing;
         return obj.AddComponent<T>();
     }
     

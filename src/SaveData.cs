@@ -197,25 +197,25 @@ public class SaveData
     {
         progresses = new List<_LevelProgress>();
 
-        List<int> par0 = Fensatia.ShallowCopy<int>(G.puzzle3s);
-        List<int> par1 = Fensatia.ShallowCopy<int>(G.puzzle4s);
-        List<int> par2 = Fensatia.ShallowCopy<int>(G.puzzle5s);
+        List<int> pool3 = Fensatia.ShallowCopy<int>(G.puzzle3s);
+        List<int> pool4 = Fensatia.ShallowCopy<int>(G.puzzle4s);
+        List<int> pool5 = Fensatia.ShallowCopy<int>(G.puzzle5s);
         
         // A pool is trimmed of recent puzzles only while it still has more than 9 entries, which
         // keeps each pool from running dry.
         foreach(int prev in prevLevels)
         {
-            if(par0.Count > 9)
+            if(pool3.Count > 9)
             {
-                par0.Remove(prev);                
+                pool3.Remove(prev);                
             }
-            if(par1.Count > 9)
+            if(pool4.Count > 9)
             {
-                par1.Remove(prev);                
+                pool4.Remove(prev);                
             }
-            if(par2.Count > 9)
+            if(pool5.Count > 9)
             {
-                par2.Remove(prev);                
+                pool5.Remove(prev);                
             }
         }
         
@@ -254,20 +254,20 @@ public class SaveData
         List<int> puzzles = new List<int>();
         for(int i=0; i<num3; i++)
         {
-            int no = Fensatia.PickRandom(par0, true);
+            int no = Fensatia.PickRandom(pool3, true);
             prevLevels.Add(no);
             puzzles.Add(no);
 
         }
         for(int i=0; i<num4; i++)
         {
-            int no = Fensatia.PickRandom(par1, true); 
+            int no = Fensatia.PickRandom(pool4, true); 
             prevLevels.Add(no);
             puzzles.Add(no);
         }
         for(int i=0; i<num5; i++)
         {
-            int no = Fensatia.PickRandom(par2, true); 
+            int no = Fensatia.PickRandom(pool5, true); 
             prevLevels.Add(no);
             puzzles.Add(no);
         }
@@ -312,21 +312,21 @@ public class SaveData
                 if(num3 > 0)
                 {
                     level.puzzleIndex = puzzles[puzzlesIndex];
-                    par0.RemoveAt(0);
+                    pool3.RemoveAt(0);
                     puzzlesIndex ++;
                     num3 --;
                 }
                 else if(num4 > 0)
                 {
                     level.puzzleIndex = puzzles[puzzlesIndex];
-                    par1.RemoveAt(0);
+                    pool4.RemoveAt(0);
                     num4 --;
                     puzzlesIndex ++;
                 }
                 else if(num5 > 0)
                 {
                     level.puzzleIndex = puzzles[puzzlesIndex];
-                    par2.RemoveAt(0);
+                    pool5.RemoveAt(0);
                     num5 --;
                     puzzlesIndex ++;
                 }

@@ -248,9 +248,9 @@ public class ScreenFadeWithSelections : Entity
                 float v = (float)Easing.Cubic.In(t);
                 
                 // Eases alpha from 0 up to the 0.6 ceiling instead of up to full black.
-                float yyy = Mathf.Lerp(0,a0, v);
+                float alpha = Mathf.Lerp(0,a0, v);
                 
-                image.color = new Color(color0.r,color0.g,color0.b, yyy);
+                image.color = new Color(color0.r,color0.g,color0.b, alpha);
             }
         }
         else if(state<0)
@@ -279,9 +279,9 @@ public class ScreenFadeWithSelections : Entity
                 
                 float v = 1 - (float)Easing.Cubic.In(t);
                 
-                float yyy = Mathf.Lerp(0,a0, v);
+                float alpha = Mathf.Lerp(0,a0, v);
                 
-                image.color = new Color(color0.r,color0.g,color0.b, yyy);
+                image.color = new Color(color0.r,color0.g,color0.b, alpha);
             }
         }
         

@@ -35,12 +35,12 @@ public class SetAnnounce : Entity
         float dur = 0.3f;
         interp.Set(new Vector3(0,400,0), 0.5f, Easing.Cubic.Out, false, dur);
         // Exit starts 2 seconds after entry: 0.3 s delay plus 1.7 s hold.
-        Invoke("Go2", dur + 1.7f);
+        Invoke("SlideOut", dur + 1.7f);
         
         EPAudio.instance.Play(EPAudio.instance.nextstage);
     }
     
-    void Go2()
+    void SlideOut()
     {
         float dur = 0.3f;
         EPInterp interp = Fensatia.SingleComponent<EPInterp>(gameObject);

@@ -7,7 +7,7 @@ using UnityEngine.Events;
 /// word.
 /// </summary>
 public class BonusWordsPopup : Entity {
-    private UnityEngine.GameObject item0;
+    private GameObject item0;
 
     public override void Start() {
         base.Start();
@@ -41,12 +41,12 @@ public class BonusWordsPopup : Entity {
         GameObject go = GameObject.Instantiate(item0);
 
         if(go != null) {
-            go.gameObject.name = "WordItem " + (n + 1);
+            go.name = "WordItem " + (n + 1);
             go.transform.SetParent(item0.transform.parent);
-            go.gameObject.SetActive(true);
-            go.gameObject.GetComponent<RectTransform>().localScale = rt0.localScale;
-            go.transform.Find("NameText").gameObject.transform.GetComponent<Text>().text = word;
-            Text amount = go.transform.Find("AmountText").gameObject.transform.GetComponent<Text>();
+            go.SetActive(true);
+            go.GetComponent<RectTransform>().localScale = rt0.localScale;
+            go.transform.Find("NameText").GetComponent<Text>().text = word;
+            Text amount = go.transform.Find("AmountText").GetComponent<Text>();
             // Shown reward is two per letter, so a five-letter word reads "+10".
             int a = word.Length * G.bonusCoinsPerLetter;
             amount.text = "+" + a;

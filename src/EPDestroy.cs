@@ -24,7 +24,7 @@ public class EPDestroy : Entity {
     /// entities on target does nothing.
     /// </summary>
     public override void OnOtherDestroy(Entity entity) {
-        if (!((entity as EPInterp) != null || (entity as EPEnlarge) != null || (entity as EPBobble) != null || (entity as EPBobbleAngle) != null || (entity as EPSpasm) != null || (entity as EPScale) != null || (entity as EPShake) != null)) {
+        if (!(entity is EPInterp || entity is EPEnlarge || entity is EPBobble || entity is EPBobbleAngle || entity is EPSpasm || entity is EPScale || entity is EPShake)) {
             return; // we only care about destroying if these components are destroyed
         }
         if (target != null) {

@@ -362,7 +362,7 @@ public static class Fensatia
         if (rect != null)
         {
             // anchoredPosition is 2D, so z always comes back as 0 for UI elements.
-            return (Vector3)rect.anchoredPosition;
+            return rect.anchoredPosition;
         }
         else
         {
@@ -409,10 +409,7 @@ public static class Fensatia
 
     public static void MoveTo(this RectTransform from, RectTransform to)
     {
-        var wpos = from.position;
         from.position = to.position;
-
-        var apos = from.anchoredPosition;
     }
 
     public static Vector2 AnchoredPosition(this RectTransform from, RectTransform to)
@@ -764,8 +761,7 @@ public static class Fensatia
         {
             if (todest == null)
                 todest = new List<T>();
-            var go = component;
-            if (!go.isActiveAndEnabled)
+            if (!component.isActiveAndEnabled)
             todest.Add(component);           
         }
         if (todest!=null)

@@ -107,7 +107,7 @@ public class LevelButton : Entity {
 				Fensatia.MoveTo(flyKey, Puzzle.instance.topKeysKey);
 				EPInterp interp = flyKey.AddComponent<EPInterp>();
 				Vector2 offset = Fensatia.AnchoredPosition(flyKey.GetComponent<RectTransform>(), this.GetComponent<RectTransform>());
-				interp.Set(offset, 0.6f, new Easing.Func(Easing.Cubic.Out), true);
+				interp.Set(offset, 0.6f, Easing.Cubic.Out, true);
 				interp.rot1 = flyKey.transform.eulerAngles.z + Fensatia.RandomRange(-80, 80);
 				interp.onfinish = this.OnKeyFinish;
 				

@@ -100,8 +100,7 @@ public class SaveData
     
     public string SaveJson()
     {
-        string str = JsonUtility.ToJson(this, true);
-        return str;
+        return JsonUtility.ToJson(this, true);
     }
     
     public void LoadJson(string aJson)
@@ -153,8 +152,7 @@ public class SaveData
     
     public int BlockToIndex(BlockLetter block)
     {
-        int code = block.y * 1000000 + block.x;
-        return code;
+        return block.y * 1000000 + block.x;
     }
     
     /// <summary>
@@ -395,9 +393,7 @@ public class SaveData
     /// </summary>
     public int TotalSeconds()
     {
-        int mycurrentsec = (int)(DateTime.UtcNow.Subtract(new System.DateTime(1999, 1, 1, 0, 0, 0))).TotalSeconds;
-        
-        return mycurrentsec;
+        return (int)(DateTime.UtcNow.Subtract(new System.DateTime(1999, 1, 1, 0, 0, 0))).TotalSeconds;
     }
     
     /// <summary>
@@ -405,9 +401,7 @@ public class SaveData
     /// </summary>
     public int FreesDiff()
     {
-        int diff = TotalSeconds() - instance.secondsSinceLastKeys; // system time - saved time
-
-        return diff;
+        return TotalSeconds() - instance.secondsSinceLastKeys; // system time - saved time
     }
     
     /// <summary>
@@ -450,7 +444,7 @@ public class SaveData
         }
         
         {
-            return Mathf.Clamp((int)(diff / keytime), 0, SaveData.MaxFrees);
+            return Mathf.Clamp(diff / keytime, 0, SaveData.MaxFrees);
         }
     }
 }

@@ -153,7 +153,7 @@ public class ScreenFade : Entity
             }
             else
             {
-                float v = (float)Easing.Cubic.In(t);
+                float v = Easing.Cubic.In(t);
                 
                 
                 image.color = new Color(color0.r,color0.g,color0.b, v);
@@ -183,7 +183,7 @@ public class ScreenFade : Entity
             {
                 
                 
-                float v = 1 - (float)Easing.Cubic.In(t);
+                float v = 1 - Easing.Cubic.In(t);
                 
                 image.color = new Color(color0.r,color0.g,color0.b, v);
             }

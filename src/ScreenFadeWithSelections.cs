@@ -245,7 +245,7 @@ public class ScreenFadeWithSelections : Entity
             }
             else
             {
-                float v = (float)Easing.Cubic.In(t);
+                float v = Easing.Cubic.In(t);
                 
                 // Eases alpha from 0 up to the 0.6 ceiling instead of up to full black.
                 float alpha = Mathf.Lerp(0,a0, v);
@@ -277,7 +277,7 @@ public class ScreenFadeWithSelections : Entity
             {
                 
                 
-                float v = 1 - (float)Easing.Cubic.In(t);
+                float v = 1 - Easing.Cubic.In(t);
                 
                 float alpha = Mathf.Lerp(0,a0, v);
                 

@@ -111,8 +111,7 @@ public class LevelButton : Entity {
 				interp.rot1 = flyKey.transform.eulerAngles.z + Fensatia.RandomRange(-80, 80);
 				interp.onfinish = this.OnKeyFinish;
 				
-				// Saves with save:false right after spending the key; what that flag skips depends
-				// on SaveGame.
+				// Writes the spent key to the save at once; save:false leaves nsaved uncounted.
 				puzz.SaveGame(save:false);
 			}
 			else {
@@ -124,8 +123,8 @@ public class LevelButton : Entity {
 				Puzzle.instance.Load(saved.puzzleIndex, stageIndex);
 			}
 			else if (saved.etype == SaveData.ELevel.Portal) {
-				// The portal only works once at most one level in the set is still unwon,
-				// presumably the portal itself; the debug flag bypasses this.
+				// The portal only works once at most one level in the set is still unwon, the
+				// portal itself; the debug flag bypasses this.
 				if (SaveData.instance.NumLevelsNotWon() <= 1 || EPDebug.instance.allowPortal) {
 					EPAudio.instance.Play(EPAudio.instance.enterportal, bus:EPAudio.Bus.SFX);
 					Puzzle.instance.NextSet();
@@ -141,9 +140,8 @@ public class LevelButton : Entity {
 
 			else {
 				
-				// Non-puzzle, non-portal levels are bonus levels paying 13 to 35 coins, if
-				// RandomInt excludes its upper bound as Unity's int Random.Range does, and they
-				// are then marked won so later taps return early.
+				// Non-puzzle, non-portal levels are bonus levels paying 13 to 35 coins (RandomInt
+				// includes its upper bound), and they are then marked won so later taps return early.
 				int num = Fensatia.RandomInt(13, 35);
 				for (int i = 0; i < num; i++)
 				{
